@@ -61,6 +61,8 @@ public partial class MainWindow : Window
     {
         if (SystemMenu is null) { return; }
         SystemMenu.PlacementTarget = this;
+        SystemMenu.Placement = PlacementMode.Custom;
+        SystemMenu.CustomPopupPlacementCallback = placePopup;
         SystemMenu.IsOpen = true;
     }
     /// <summary>
