@@ -265,8 +265,8 @@ public partial class MainWindow : Window
                 }
                 break;
             case Key.O:
-                // [O]
-                if (0 < this.Stocklist.SelectedItems.Count)
+                // [O] (not while typing in the keyword box)
+                if (0 < this.Stocklist.SelectedItems.Count && !this.KeyWord.IsKeyboardFocusWithin)
                 {
                     OpenPage_Click(this, e);
                     e.Handled = true;
