@@ -226,8 +226,8 @@ public partial class MainWindow : Window
         {
             // 画面中央
             Rect workArea = SystemParameters.WorkArea;
-            this.Left = (int)((workArea.Width - this.ActualWidth) / 2);
-            this.Top = (int)((workArea.Height - this.ActualHeight) / 2);
+            this.Left = workArea.Left + (int)((workArea.Width - this.ActualWidth) / 2);
+            this.Top = workArea.Top + (int)((workArea.Height - this.ActualHeight) / 2);
         }
         base.OnSourceInitialized(e);
     }
@@ -521,18 +521,22 @@ public partial class MainWindow : Window
                         var results = root.GetProperty("results");
                         foreach (var elm in results.EnumerateArray())
                         {
-                            string stname;
-                            string stcode;
-                            string stgraph;
-                            stname = elm.GetProperty("name").GetString();
-                            stcode = elm.GetProperty("code").GetString();
-                            stgraph = elm.GetProperty("chart").GetProperty("imageUrl").GetString();
-                            StockList.Add(new Stockdata
+                            try
                             {
-                                Code = stcode,
-                                Name = stname,
-                                graph = stgraph,
-                            });
+                                string stname;
+                                string stcode;
+                                string stgraph;
+                                stname = elm.GetProperty("name").GetString();
+                                stcode = elm.GetProperty("code").GetString();
+                                stgraph = elm.GetProperty("chart").GetProperty("imageUrl").GetString();
+                                StockList.Add(new Stockdata
+                                {
+                                    Code = stcode,
+                                    Name = stname,
+                                    graph = stgraph,
+                                });
+                            }
+                            catch (Exception) { }       // 一部Yahooファイナンス側の不備がある。
                         }
                     }
                 }
