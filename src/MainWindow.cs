@@ -184,7 +184,7 @@ public partial class MainWindow : Window
         if (hWnd != IntPtr.Zero)
         {
             // The receiver gets the "StockCode:" prefix followed by newline-separated codes.
-            Win32API.SendCopyData(hWnd, Handle, $"StockCode:" + GetData(true));
+            Win32API.SendCopyData(hWnd, Handle, "StockCode:" + GetData(true));
         }
     }
     /// <summary>
@@ -294,7 +294,7 @@ public partial class MainWindow : Window
     {
         string stock = CodeEdit(code);
         if (string.IsNullOrEmpty(stock)) { return; }
-        string url = $"https://finance.yahoo.co.jp/quote/" + stock;
+        string url = "https://finance.yahoo.co.jp/quote/" + stock;
         Win32API.Execute(this, "open", url);
     }
     /// <summary>
@@ -310,7 +310,7 @@ public partial class MainWindow : Window
                 {
                     // The leading ^ is sent percent-encoded in the URL. For example, "^DJI"
                     // becomes "%5EDJI".
-                    return $"%5E" + code.Substring(1);
+                    return "%5E" + code.Substring(1);
                 }
                 return code;
             case 1:  // 国内
@@ -341,7 +341,7 @@ public partial class MainWindow : Window
     /// </summary>
     private int CheckStockCode(string code)
     {
-        bool IsAlphabet(char c) => (('A' <= c && c <= 'Z') ? true : false);
+        bool IsAlphabet(char c) => 'A' <= c && c <= 'Z';
         bool IsAlpha19(char c) => (IsAlphabet(c) && c != 'B' && c != 'E' && c != 'I' && c != 'O' && c != 'Q' && c != 'V' && c != 'Z');
 
         int length = code.Length;
