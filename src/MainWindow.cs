@@ -331,8 +331,7 @@ public partial class MainWindow : Window
     {
         string stock = CodeEdit(code);
         if (string.IsNullOrEmpty(stock)) { return stock; }
-        string url = $"https://finance.yahoo.co.jp/chart-image-proxy/ex/v1/common/chart/image?code={stock}&chartSize=200x100";
-        return url;
+        return $"https://finance.yahoo.co.jp/chart-image-proxy/ex/v1/common/chart/image?code={stock}&chartSize=200x100";
     }
     /// <summary>
     /// Return values: 0 for an index, 1 for a domestic code, 2 for a code with a one-letter market
@@ -523,17 +522,11 @@ public partial class MainWindow : Window
                         {
                             try
                             {
-                                string stname;
-                                string stcode;
-                                string stgraph;
-                                stname = elm.GetProperty("name").GetString();
-                                stcode = elm.GetProperty("code").GetString();
-                                stgraph = elm.GetProperty("chart").GetProperty("imageUrl").GetString();
                                 StockList.Add(new Stockdata
                                 {
-                                    Code = stcode,
-                                    Name = stname,
-                                    graph = stgraph,
+                                    Code = elm.GetProperty("code").GetString(),
+                                    Name = elm.GetProperty("name").GetString(),
+                                    graph = elm.GetProperty("chart").GetProperty("imageUrl").GetString(),
                                 });
                             }
                             catch (Exception) { }       // 一部Yahooファイナンス側の不備がある。
