@@ -414,13 +414,13 @@ public partial class MainWindow : Window
     }
     private void OnProgress(string msg)
     {
-        this.couter.Content = msg;
+        this.counter.Content = msg;
     }
     private async void Search(string key)
     {
         // An empty key starts no search and leaves the list untouched.
         if (string.IsNullOrEmpty(key)) { return; }
-        this.couter.Content = "";
+        this.counter.Content = "";
         _fStop = false;
         _fWait = false;
         var progress = new Progress<string>(OnProgress);
@@ -441,7 +441,7 @@ public partial class MainWindow : Window
             // back afterwards.
             this.KeyWord.SelectedIndex = 0;
             this.KeyWord.Text = key;
-            this.couter.Content = string.Format(Properties.Resources.L_Count, StockList.Count);
+            this.counter.Content = string.Format(Properties.Resources.L_Count, StockList.Count);
         }
         else
         {
